@@ -34,6 +34,16 @@ namespace BackgroundTask
         public string Start { get; set; }
         public string End { get; set; }
         public string ImagePath { get; set; }
+
+        /// <summary>
+        /// The same text as the app's own Event gives, for the reminder toast; Start must hold at
+        /// least five comma-separated parts.
+        /// </summary>
+        public override string ToString()
+        {
+            var start = Start.Split(',');
+            return string.Format("Event \"{0}\" start at: {1}/{2}/{3} {4}:{5} in place: {6}", Name, start[0], start[1], start[2], start[3], start[4], Place);
+        }
     }
 
     /// <summary>
