@@ -7,5 +7,4 @@ namespace Windows.ApplicationModel.Contacts { internal static class NamespaceMar
 namespace Windows.Globalization { internal static class NamespaceMarker { } }
 namespace Windows.UI { internal static class NamespaceMarker { } }
 namespace System.Runtime.InteropServices.WindowsRuntime { internal static class NamespaceMarker { } }
-namespace Windows.UI.Xaml { internal static class NamespaceMarker { } }
-namespace Windows.UI.Xaml.Controls { internal static class NamespaceMarker { } }
+namespace Windows.UI.Xaml.Media.Animation { internal static class NamespaceMarker { } }

@@ -24,6 +24,7 @@ namespace Memo.Tests
             if (Directory.Exists(LocalState))
                 Directory.Delete(LocalState, true);
             Console.SetOut(output);
+            Windows.UI.Xaml.Window.Current.Content = null;
         }
 
         public void Dispose() { Console.SetOut(console); }

@@ -55,7 +55,7 @@ namespace Memo
         /// <param name="datePicker">UIElement DatePicker</param>
         /// <param name="timePicker">UIElement Time Picker</param>
         /// <returns></returns>
-        public static string GetDateFromUI(DatePicker datePicker, TimePicker timePicker)
+        public static string GetDateFromUI(this DatePicker datePicker, TimePicker timePicker)
         {
             // The parts are not zero-padded. Month 3, day 5, hours 9 and minutes 7 with year Y
             // give "3,5,Y,9,7". The seconds from the TimePicker are dropped.
@@ -118,7 +118,7 @@ namespace Memo
         /// </summary>
         /// <param name="events">Events list to save read events</param>
         /// <returns></returns>
-        public static async Task<ObservableCollection<Event>> ReadFromJsonFileAsync(ObservableCollection<Event> events)
+        public static async Task<ObservableCollection<Event>> ReadFromJsonFileAsync(this ObservableCollection<Event> events)
         {
             StorageFolder localFolder = ApplicationData.Current.LocalFolder;
             // The file only exists after the first save, so a missing file is treated as no events
@@ -167,7 +167,7 @@ namespace Memo
         /// <param name="groups">Whole dataset to save</param>
         /// <param name="localFolder">Local folder to save data to (file should be there)</param>
         /// <returns></returns>
-        public async static Task SaveDataToJsonFileAsync(GroupOfEvents groups, StorageFolder localFolder)
+        public async static Task SaveDataToJsonFileAsync(this GroupOfEvents groups, StorageFolder localFolder)
         {
             // The serialized GroupOfEvents must have a top-level "Events" array whose items carry
             // UniqueId, Name, Place, Description, Start, End and ImagePath as strings, because

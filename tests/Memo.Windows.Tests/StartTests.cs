@@ -1,0 +1,49 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Memo.Data;
+using Windows.ApplicationModel.Activation;
+using Windows.ApplicationModel.Background;
+using Windows.UI.Xaml;
+using Windows.UI.Xaml.Controls;
+using Xunit;
+
+namespace Memo.Tests
+{
+    public class StartTests : AppTest
+    {
+        private static MainPage Launch()
+        {
+            var app = new App();
+            Ui(() => typeof(App).GetMethod("OnLaunched", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(app, new object[] { new LaunchActivatedEventArgs() }));
+            return (MainPage)((Frame)Window.Current.Content).Content;
+        }
+
+        [Fact]
+        public void LaunchShowsTheShippedEventsSortedByStartRunsTheClockAndRegistersTheTask()
+        {
+            MainPage page = Launch();
+
+            Assert.Contains("Navigated to Memo.MainPage", Output);
+            Assert.Equal(new[] { "1,15,2027,9,30", "2,20,2027,18,0", "3,2,2027,10,0" },
+                ((IEnumerable<Event>)page.DefaultViewModel["Events"]).Select(e => e.Start));
+            Assert.NotEqual("", ((TextBlock)page.FindName("currentTime")).Text);
+            var task = (BackgroundTaskRegistration)BackgroundTaskRegistration.AllTasks.Values.Single(t => t.Name == "EventChecker");
+            Assert.Equal("BackgroundTask.EventChecker", task.TaskEntryPoint);
+        }
+
+        [Fact]
+        public void LaunchShowsTheLocalEventsOnceTheyAreSaved()
+        {
+            Directory.CreateDirectory(LocalState);
+            File.WriteAllText(Path.Combine(LocalState, "Events.json"), "{\"Events\":[" +
+                "{\"UniqueId\":\"b\",\"Name\":\"B\",\"Place\":\"p\",\"Description\":\"d\",\"Start\":\"5,2,2027,8,0\",\"End\":\"5,2,2027,9,0\",\"ImagePath\":\"x.png\"}," +
+                "{\"UniqueId\":\"a\",\"Name\":\"A\",\"Place\":\"p\",\"Description\":\"d\",\"Start\":\"4,2,2027,8,0\",\"End\":\"4,2,2027,9,0\",\"ImagePath\":\"x.png\"}]}");
+
+            MainPage page = Launch();
+
+            Assert.Equal(new[] { "a", "b" }, ((IEnumerable<Event>)page.DefaultViewModel["Events"]).Select(e => e.UniqueId));
+        }
+    }
+}
