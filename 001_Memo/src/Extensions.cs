@@ -326,6 +326,7 @@ namespace Memo
 
             var audio = toastXmlDom.CreateElement("audio");
             audio.SetAttribute("src", "ms-winsoundevent:Notification.IM");
+            toastNode.AppendChild(audio);
 
             var notification = new ToastNotification(toastXmlDom); // Show notification to user
             var notifier = ToastNotificationManager.CreateToastNotifier();

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using Memo.Data;
@@ -11,7 +10,7 @@ using Xunit;
 
 namespace Memo.Tests
 {
-    public class StartTests : AppTest
+    public class StartTests : WindowsTest
     {
         private static MainPage Launch()
         {
@@ -36,10 +35,7 @@ namespace Memo.Tests
         [Fact]
         public void LaunchShowsTheLocalEventsOnceTheyAreSaved()
         {
-            Directory.CreateDirectory(LocalState);
-            File.WriteAllText(Path.Combine(LocalState, "Events.json"), "{\"Events\":[" +
-                "{\"UniqueId\":\"b\",\"Name\":\"B\",\"Place\":\"p\",\"Description\":\"d\",\"Start\":\"5,2,2027,8,0\",\"End\":\"5,2,2027,9,0\",\"ImagePath\":\"x.png\"}," +
-                "{\"UniqueId\":\"a\",\"Name\":\"A\",\"Place\":\"p\",\"Description\":\"d\",\"Start\":\"4,2,2027,8,0\",\"End\":\"4,2,2027,9,0\",\"ImagePath\":\"x.png\"}]}");
+            WriteEvents(Event("b", "B", "p", "d", "5,2,2027,8,0"), Event("a", "A", "p", "d", "4,2,2027,8,0"));
 
             MainPage page = Launch();
 
