@@ -1,8 +1,11 @@
 using System;
 using System.IO;
 using System.Reflection;
+using Windows.ApplicationModel.Activation;
 using Windows.ApplicationModel.Background;
 using Windows.ApplicationModel.Core;
+using Windows.UI.Xaml;
+using Windows.UI.Xaml.Controls;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -24,7 +27,7 @@ namespace Memo.Tests
             if (Directory.Exists(LocalState))
                 Directory.Delete(LocalState, true);
             Console.SetOut(output);
-            Windows.UI.Xaml.Window.Current.Content = null;
+            Window.Current.Content = null;
         }
 
         public void Dispose() { Console.SetOut(console); }
@@ -42,6 +45,26 @@ namespace Memo.Tests
         {
             MethodInfo method = target.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
             Ui(() => method.Invoke(target, new[] { sender, args }));
+        }
+
+        /// <summary>Launches the app as the host does and returns the page that it shows.</summary>
+        protected static MainPage Launch()
+        {
+            var app = new App();
+            Ui(() => typeof(App).GetMethod("OnLaunched", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(app, new object[] { new LaunchActivatedEventArgs() }));
+            return (MainPage)((Frame)Window.Current.Content).Content;
+        }
+
+        protected static T Open<T>(object parameter = null) where T : Page
+        {
+            var frame = new Frame();
+            Ui(() => frame.Navigate(typeof(T), parameter));
+            return (T)frame.Content;
+        }
+
+        protected static T Find<T>(FrameworkElement element, string name)
+        {
+            return (T)element.FindName(name);
         }
 
         protected sealed class TaskInstance : IBackgroundTaskInstance

@@ -138,8 +138,8 @@ namespace Memo
             {
                 // Only the time of day is kept from the time control; its date part is ignored.
                 currentEvent.show_time = TimeHolder.Time.Value.TimeOfDay;
-                // The date is stored as picked, without the timeBeforeShow minutes that AddEvents
-                // adds, so an edited event keeps exactly the minute chosen here.
+                // The date is stored as picked, as AddEvents stores it, so an edited event keeps
+                // exactly the minute chosen here.
                 currentEvent.date = DateHolder.Date;
                 currentEvent.Name = Name.Text;
                 currentEvent.Description = Description.Text;

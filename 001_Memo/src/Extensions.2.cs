@@ -16,8 +16,8 @@ using Windows.UI.Popups;
 namespace Memo
 {
     /// <summary>
-    /// timeBeforeShow is the warning lead time in minutes; the stored times, the background scan
-    /// and the timer all shift by it, so it must stay the same in all of them.
+    /// timeBeforeShow is the warning lead time in minutes; the times are stored as picked, and the
+    /// background scan and the timer look this far ahead of now for them.
     /// </summary>
     public static class Extensions
     {

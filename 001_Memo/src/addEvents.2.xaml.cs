@@ -133,12 +133,11 @@ namespace Memo
                 // Field order is name, description, location, month, day, year, hour, minutes;
                 // WriteDataInMemoAsync and CheckPastDate read them by these positions, so
                 // reordering here breaks both. A comma typed into any text field shifts every
-                // later field. The stored minute is the chosen minute plus timeBeforeShow, e.g.
-                // 10:40 with 30 is stored as hour 10, minute 70, and TimeSpan(10, 70, 0) becomes
-                // 11:10.
+                // later field. The time is stored as chosen; the reminder comes timeBeforeShow
+                // minutes before it.
                 string Events = Name.Text.Trim() + "," + Description.Text.Trim() + "," + Location.Text.Trim() + "," +
                                 CalendarEvent.Date.Value.Month.ToString() + "," + CalendarEvent.Date.Value.Day.ToString() + "," +
-                                CalendarEvent.Date.Value.Year.ToString() + "," + CalendarEvent.Time.Value.Hours.ToString() + "," + (CalendarEvent.Time.Value.Minutes + Extensions.timeBeforeShow).ToString() + ",";
+                                CalendarEvent.Date.Value.Year.ToString() + "," + CalendarEvent.Time.Value.Hours.ToString() + "," + CalendarEvent.Time.Value.Minutes.ToString() + ",";
                 // False means the chosen date is earlier than today; nothing is written in that
                 // case.
                 bool flag = await Extensions.WriteDataInMemoAsync(Events);

@@ -1,10 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Memo.Data;
-using Windows.ApplicationModel.Activation;
 using Windows.ApplicationModel.Background;
-using Windows.UI.Xaml;
 using Windows.UI.Xaml.Controls;
 using Xunit;
 
@@ -12,13 +9,6 @@ namespace Memo.Tests
 {
     public class StartTests : WindowsTest
     {
-        private static MainPage Launch()
-        {
-            var app = new App();
-            Ui(() => typeof(App).GetMethod("OnLaunched", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(app, new object[] { new LaunchActivatedEventArgs() }));
-            return (MainPage)((Frame)Window.Current.Content).Content;
-        }
-
         [Fact]
         public void LaunchShowsTheShippedEventsSortedByStartRunsTheClockAndRegistersTheTask()
         {

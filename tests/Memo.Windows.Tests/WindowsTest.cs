@@ -3,11 +3,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
-using Windows.UI.Xaml.Controls;
 
 namespace Memo.Tests
 {
-    /// <summary>The Windows head's events file, and its pages opened in a frame.</summary>
+    /// <summary>The Windows head's events file.</summary>
     public abstract class WindowsTest : AppTest
     {
         protected static string Start(DateTime time)
@@ -33,18 +32,6 @@ namespace Memo.Tests
             using (JsonDocument stored = JsonDocument.Parse(File.ReadAllText(Path.Combine(LocalState, "Events.json"))))
                 return stored.RootElement.GetProperty("Events").EnumerateArray()
                     .Select(e => e.EnumerateObject().ToDictionary(p => p.Name, p => p.Value.GetString())).ToList();
-        }
-
-        protected static T Open<T>(object parameter = null) where T : Page
-        {
-            var frame = new Frame();
-            Ui(() => frame.Navigate(typeof(T), parameter));
-            return (T)frame.Content;
-        }
-
-        protected static T Find<T>(Page page, string name)
-        {
-            return (T)page.FindName(name);
         }
     }
 }

@@ -14,10 +14,18 @@ namespace Memo.Data
         public string Description { get; set; }
         public DateTimeOffset? date { get; set; }
         /// <summary>
-        /// Holds the hour and minute the reminder is due; in records written by AddEvents it
-        /// already includes timeBeforeShow.
+        /// Holds the hour and minute the event starts, as picked; the reminder comes
+        /// timeBeforeShow minutes earlier.
         /// </summary>
         public TimeSpan? show_time { get; set; }
+        /// <summary>
+        /// DataContractJsonSerializer creates the event through this constructor when it reads
+        /// the stored list.
+        /// </summary>
+        public Event()
+        {
+        }
+
         public Event(String uniqueId, string name, string Description, DateTimeOffset? date, TimeSpan? time)
         {
             this.UniqueId = uniqueId;
