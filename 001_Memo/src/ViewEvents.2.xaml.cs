@@ -25,11 +25,6 @@ namespace Memo
             get { return this.defaultViewModel; }
         }
 
-        public NavigationHelper NavigationHelper
-        {
-            get { return this.navigationHelper; }
-        }
-
         /// <summary>
         /// With no stored file the list stays empty.
         /// </summary>
