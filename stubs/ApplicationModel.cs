@@ -147,17 +147,12 @@ namespace Windows.UI.Core
             }
         }
 
-        /// <summary>Runs what is posted while the condition holds; false when nothing came in time.</summary>
-        internal bool Pump(TimeSpan wait, Func<bool> condition)
+        /// <summary>Runs what is posted while the condition holds, until nothing comes in time.</summary>
+        internal void Pump(TimeSpan wait, Func<bool> condition)
         {
             Action work;
-            while (condition())
-            {
-                if (!queue.TryTake(out work, wait))
-                    return false;
+            while (condition() && queue.TryTake(out work, wait))
                 work();
-            }
-            return true;
         }
     }
 }

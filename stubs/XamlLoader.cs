@@ -71,10 +71,10 @@ namespace Windows.UI.Xaml
                 }
                 // A property element, such as Page.Resources or Page.BottomAppBar.
                 string propertyName = local.Substring(local.IndexOf('.') + 1);
+                PropertyInfo property = target.GetType().GetProperty(propertyName);
                 foreach (XElement item in child.Elements())
                 {
                     object value = Create(item, component, names);
-                    PropertyInfo property = target.GetType().GetProperty(propertyName);
                     if (value == null)
                         continue;
                     if (propertyName == "Resources")
