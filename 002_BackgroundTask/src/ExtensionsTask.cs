@@ -156,7 +156,7 @@ namespace BackgroundTask
         /// no id matches, the file is rewritten with the same events. When the file does not exist,
         /// a dialog is shown and an empty event list is still written, creating the file.
         /// </summary>
-        internal static async void RemoveSelectedEventAsync(string eventToDeleteID)
+        internal static async Task RemoveSelectedEventAsync(string eventToDeleteID)
         {
             GroupOfEvents groups = new GroupOfEvents();
             List<Event> events = new List<Event>();
@@ -236,11 +236,9 @@ namespace BackgroundTask
                     if (e.Start == event_start)
                     {
                         ToastNotification(e);
-                        // Not awaited: each matching event starts its own read-filter-rewrite of
-                        // the file, so removals of two events that are due at once can interleave,
-                        // and the second rewrite can be built from a read that still holds the
-                        // first event. Exceptions here are not observed by the caller.
-                        RemoveSelectedEventAsync(e.UniqueId);
+                        // Awaited: each removal reads the file only after the previous one has
+                        // rewritten it, so every event that is due at once is removed.
+                        await RemoveSelectedEventAsync(e.UniqueId);
                         events.Remove(e);
                     }
                 }
