@@ -6,18 +6,18 @@ namespace BackgroundTask
 {
     public sealed class EventChecker:IBackgroundTask
     {
-        public void Run(IBackgroundTaskInstance taskInstance)
+        public async void Run(IBackgroundTaskInstance taskInstance)
         {
             // The deferral keeps the task alive until Complete is called.
             var deferral = taskInstance.GetDeferral();
 
             // Query the service and show the toast notification
-            CheckEventAndShowToast();
+            await CheckEventAndShowToast();
 
             deferral.Complete();
         }
 
-        void CheckEventAndShowToast()
+        System.Threading.Tasks.Task CheckEventAndShowToast()
         {
             var DatesAndHours = new System.Collections.Generic.List<string>();
 
@@ -47,7 +47,7 @@ namespace BackgroundTask
                 DatesAndHours.Add(dateStr);
             }
 
-            ExtensionsTask.CheckEventDataAsync(DatesAndHours);
+            return ExtensionsTask.CheckEventDataAsync(DatesAndHours);
         }
     }
 }

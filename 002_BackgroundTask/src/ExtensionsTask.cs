@@ -58,9 +58,8 @@ namespace BackgroundTask
                 using (var dataReader = new DataReader(inputStream))
                 {
                     // The whole file is read in one pass; the cast limits it to files under 4 GB.
-                    // ReadString counts code units, which for UTF-8 text with non-ASCII characters
-                    // is fewer than the byte count, so the length passed here is only reliable for
-                    // single-byte content.
+                    // ReadString counts code units, and a UTF-8 code unit is a byte, so the byte
+                    // count read is the length of the text, whatever characters it holds.
                     uint size = (uint)inputStream.Size;
                     await dataReader.LoadAsync(size);
                     string result = dataReader.ReadString(size);
@@ -221,7 +220,7 @@ namespace BackgroundTask
         /// Shows a reminder for each stored event whose Start string exactly equals one of the
         /// given times, then deletes it from the file.
         /// </summary>
-        internal static async void CheckEventDataAsync(List<string> timeToStartEvent)
+        internal static async Task CheckEventDataAsync(List<string> timeToStartEvent)
         {
             List<Event> events = new List<Event>();
             events = await ReadFromJsonFileAsync(events);
