@@ -164,7 +164,8 @@ namespace Windows.UI.Xaml
         {
             due = DateTime.Now + Interval;
             lock (running)
-                running.Add(this);
+                if (!running.Contains(this))
+                    running.Add(this);
         }
 
         public void Stop()

@@ -176,7 +176,7 @@ namespace Memo
             Extensions.GetDateFromUI(datePickerStart, timePickerStartTime),
             Extensions.GetDateFromUI(datePickerEnd, timePickerEndTime),
             GetImagePath(selectedImage));
-            DataSourceForEvents.SaveEventToFile(e1);
+            await DataSourceForEvents.SaveEventToFile(e1);
             MessageDialog dialog = new MessageDialog("Event succesfully saved. Do you want to add additional event to Reminder?");
             UICommand okBtn = new UICommand("Add new Event");
             okBtn.Invoked = OkBtnClick;
@@ -209,19 +209,22 @@ namespace Memo
         }
         private void textBoxEventName_GotFocus(object sender, RoutedEventArgs e)
         {
-            // Any focus clears the box, so text typed earlier is wiped when the user returns to
-            // it.
-            textBoxEventName.Text = "";
+            // Focus clears only the placeholder, so text typed earlier stays when the user
+            // returns to it.
+            if (textBoxEventName.Text == "No Name")
+                textBoxEventName.Text = "";
         }
 
         private void textBoxEventPlace_GotFocus(object sender, RoutedEventArgs e)
         {
-            textBoxEventPlace.Text = "";
+            if (textBoxEventPlace.Text == "No Place")
+                textBoxEventPlace.Text = "";
         }
 
         private void textBoxEventDescription_GotFocus(object sender, RoutedEventArgs e)
         {
-            textBoxEventDescription.Text = "";
+            if (textBoxEventDescription.Text == "No Description")
+                textBoxEventDescription.Text = "";
         }
         private void textBoxEventName_LostFocus(object sender, RoutedEventArgs e)
         {

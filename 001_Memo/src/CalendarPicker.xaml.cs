@@ -89,17 +89,18 @@ namespace Memo
     public sealed partial class CalendarPicker : UserControl
     {
         /// <summary>
-        /// Order matters: the bindings are set first, then the current date is selected, and the
-        /// day list is built from the month already selected.
+        /// Order matters: the bindings are set first, the months and years are listed before the
+        /// current date is selected among them, and the day list is built from the month already
+        /// selected.
         /// </summary>
         public CalendarPicker()
         {
             this.InitializeComponent();
             SetMonthAndDayBinding();
-            SetCurrentDateTime(Month, Day, Year);
             PopulateBoxesWithMonth();
-            PopulateBoxesWithDays(Month.SelectedItem);
             PopulateBoxesWithYears();
+            SetCurrentDateTime(Month, Day, Year);
+            PopulateBoxesWithDays(Month.SelectedItem);
         }
 
         /// <summary>
@@ -151,10 +152,9 @@ namespace Memo
         {
             CalculateDayOfWeek();
             List<int> lst = new List<int>();
-            // The day count comes from the current year, not the selected one, so February follows
-            // the current year's leap status; e.g. in 2023 February lists 28 days even if 2024 is
-            // picked.
-            for (int i = 1; i <= DateTime.DaysInMonth(DateTime.Now.Year, (int)index); i++)
+            // The day count comes from the selected year, or the current one while none is
+            // selected, so February lists 29 days in a leap year.
+            for (int i = 1; i <= DateTime.DaysInMonth((int?)Year.SelectedValue ?? DateTime.Now.Year, (int)index); i++)
             {
                 lst.Add(i);
             }
@@ -180,9 +180,8 @@ namespace Memo
         private string CalculateMonthChange(object selectedItem)
         {
             int month = (int)selectedItem;
-            // Also uses the current year, so the count can differ from the selected year's for
-            // February.
-            int amountOfDays = DateTime.DaysInMonth(DateTime.Now.Year, month);
+            // Also uses the selected year, so February's count follows its leap status.
+            int amountOfDays = DateTime.DaysInMonth((int?)Year.SelectedValue ?? DateTime.Now.Year, month);
 
             return amountOfDays.ToString() + " days, ";
         }
@@ -204,8 +203,13 @@ namespace Memo
                 int month = (int)Month.SelectedValue;
                 int day = (int)Day.SelectedValue;
 
-                // Throws if the selected day does not exist in the selected month, e.g. 31 after
-                // switching to a 30-day month.
+                // A day that the selected month lacks, e.g. 31 after switching to a 30-day month,
+                // leaves no date until another day is chosen.
+                if (day > DateTime.DaysInMonth(year, month))
+                {
+                    Date = null;
+                    return "";
+                }
                 Date = new DateTimeOffset(new DateTime(year, month, day));
                 return Date.Value.DayOfWeek.ToString();
             }
@@ -226,6 +230,7 @@ namespace Memo
 
         private void Year_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            PopulateBoxesWithDays(Month.SelectedItem);
             SelectedDayLabel.Text = CalculateDayOfWeek();
         }
 

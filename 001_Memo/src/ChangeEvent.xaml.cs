@@ -66,9 +66,14 @@ namespace Memo
         {
             errorDescription.Text = "";
             // The navigation parameter must be an Event. The cast throws on any other type, and
-            // null leaves the bindings empty. The dates, times and image are not bound, so they
-            // start at the control defaults rather than the stored values.
+            // null leaves the bindings empty. The dates and times are not bound, so they are set
+            // here from the stored values; the image is not shown.
             DataContext = (Event)e.NavigationParameter;         
+            if (DataContext != null)
+            {
+                datePickerStart.SetDateToUI(timePickerStartTime, ((Event)DataContext).Start);
+                datePickerEnd.SetDateToUI(timePickerEndTime, ((Event)DataContext).End);
+            }
         }
         /// <summary>
         /// Preserves state associated with this page in case the application is suspended or the
@@ -197,13 +202,14 @@ namespace Memo
         }
 
         /// <summary>
-        /// Rereads the stored list and copies the edited fields onto every entry whose UniqueId
-        /// matches. If no entry matches, the list is written back with no edit. The whole list is
-        /// rewritten through GroupOfEvents, not just the one event.
+        /// Rereads the stored list, or the shipped one while nothing is stored, and copies the
+        /// edited fields onto every entry whose UniqueId matches. If no entry matches, the list is
+        /// written back with no edit. The whole list is rewritten through GroupOfEvents, not just
+        /// the one event.
         /// </summary>
         private async void SaveChangesAtJsonFile(Event eventToChange) {
             var events = new ObservableCollection<Event>();
-            events = await Extensions.ReadFromJsonFileAsync(events);            
+            events = (await DataSourceForEvents.GetAllEventsAsGroupAsync()).Events;            
             foreach (Event item in events) {
                 if (item.UniqueId == eventToChange.UniqueId)
                 {                  

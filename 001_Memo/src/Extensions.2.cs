@@ -59,12 +59,10 @@ namespace Memo
                         if (c.show_time != null)
                         {
                             // The hour and minute are moved timeBeforeShow minutes ahead. With 30
-                            // at 14:45 this gives hour 15 and minute (45+30)%60 = 15, so the check
-                            // matches a show_time of 15:15.
-                            int hour = (DateTime.Now.Minute < 60 - timeBeforeShow) ? DateTime.Now.Hour : DateTime.Now.Hour + 1;
+                            // at 14:45 this gives 15:15, and at 23:45 it gives 0:15.
+                            int hour = DateTime.Now.AddMinutes(timeBeforeShow).Hour;
                             int chour = hour.CompareTo(c.show_time.Value.Hours);
-                            int minute = (DateTime.Now.Minute >= 60 - timeBeforeShow) ? 
-                                (DateTime.Now.Minute + timeBeforeShow) % 60 : DateTime.Now.Minute + timeBeforeShow;
+                            int minute = DateTime.Now.AddMinutes(timeBeforeShow).Minute;
                             int cmin = minute.CompareTo(c.show_time.Value.Minutes);
                             if (chour == 0 && cmin == 0)
                             {
@@ -131,9 +129,8 @@ namespace Memo
             {
                 events.Events = new List<Event>();
             }
-            // UniqueId is the current time as text, so two events added within the same second get
-            // the same id.
-            events.Events.Add(new Event(DateTime.Now.ToString(), Events.Split(',')[0], Events.Split(',')[1],
+            // A fresh Guid gives every event its own id, even when two are added within a second.
+            events.Events.Add(new Event(Guid.NewGuid().ToString(), Events.Split(',')[0], Events.Split(',')[1],
                    new DateTimeOffset(new DateTime(Convert.ToInt32(Events.Split(',')[5]), 
                    Convert.ToInt32(Events.Split(',')[3]), Convert.ToInt32(Events.Split(',')[4]))),
                    new TimeSpan(Convert.ToInt32(Events.Split(',')[6]), Convert.ToInt32(Events.Split(',')[7]), 0)

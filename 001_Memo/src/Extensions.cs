@@ -16,6 +16,7 @@ using Newtonsoft.Json;
 using System.Collections.ObjectModel;
 using Windows.UI.Xaml.Media.Imaging;
 using System.Text;
+using System.Globalization;
 
 namespace Memo
 {
@@ -70,6 +71,17 @@ namespace Memo
             date.Append(",");
             date.Append(timePicker.Time.Minutes);
             return date.ToString();
+        }
+
+        /// <summary>
+        /// Sets the UIElements to a Start or End of the event, as GetDateFromUI writes it
+        /// </summary>
+        /// <param name="date">comma separated list of month,day,year,hours,minutes</param>
+        public static void SetDateToUI(this DatePicker datePicker, TimePicker timePicker, string date)
+        {
+            DateTime dateTime = DateTime.ParseExact(date, "M,d,yyyy,H,m", CultureInfo.InvariantCulture);
+            datePicker.Date = dateTime.Date;
+            timePicker.Time = dateTime.TimeOfDay;
         }
 
         /// <summary>
@@ -238,10 +250,9 @@ namespace Memo
             {
                 var showFailureMessageAboutFile = new MessageDialog("Can't change sample data file - please add event first");
                 await showFailureMessageAboutFile.ShowAsync();
+                return;
             }
 
-            // This runs even when the file was missing, so afterwards the file always exists,
-            // holding an empty Events list in that case.
             groups.Events = events;
             string jsonStringSerialized = await JsonConvert.SerializeObjectAsync(groups); // saving events to file
             // ReplaceExisting truncates the old file before writing, so a failure between here and

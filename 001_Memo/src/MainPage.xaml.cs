@@ -53,6 +53,8 @@ namespace Memo
         }
         private bool isTaskRegistered = false;
         private bool dataBinded = false;
+        /// <summary>The clock and the minute check; they run only while the page is shown.</summary>
+        private readonly System.Collections.Generic.List<DispatcherTimer> timers = new System.Collections.Generic.List<DispatcherTimer>();
         
 
 
@@ -92,6 +94,7 @@ namespace Memo
 
             timer.Interval = new TimeSpan(0, 0, 0, 1);
             timer.Start();
+            this.timers.Add(timer);
         }
 
         private void TimerToCheckEvent()
@@ -101,21 +104,23 @@ namespace Memo
             timer.Tick += timer_Tick;
             timer.Interval = new TimeSpan(0, 1, 0);
             timer.Start();
+            this.timers.Add(timer);
         }
 
         /// <summary>
-        /// The string carries month, day, year, hour, and the minute plus timeBeforeShow; the check
-        /// reads only the date fields and recomputes the time itself. The check is not awaited, so
-        /// the list is refreshed alongside it.
+        /// The string carries month, day, year, hour and minute timeBeforeShow minutes from now; the
+        /// phone's check reads only the date fields and recomputes the time itself. The check is
+        /// not awaited, so the list is refreshed alongside it.
         /// </summary>
         private async void timer_Tick(object sender, object e)
         {
+            DateTime toCheck = DateTime.Now.AddMinutes(Extensions.timeBeforeShow);
             StringBuilder data = new StringBuilder();
-            data.Append(DateTime.Now.Month.ToString()); data.Append(",");
-            data.Append(DateTime.Now.Day.ToString()); data.Append(",");
-            data.Append(DateTime.Now.Year.ToString()); data.Append(",");
-            data.Append(DateTime.Now.Hour.ToString()); data.Append(",");
-            data.Append((DateTime.Now.Minute + Extensions.timeBeforeShow).ToString());
+            data.Append(toCheck.Month.ToString()); data.Append(",");
+            data.Append(toCheck.Day.ToString()); data.Append(",");
+            data.Append(toCheck.Year.ToString()); data.Append(",");
+            data.Append(toCheck.Hour.ToString()); data.Append(",");
+            data.Append(toCheck.Minute.ToString());
             string toScan = data.ToString();
             Extensions.CheckEventDataAsync(toScan);
             await BindData();
@@ -204,11 +209,13 @@ namespace Memo
         {
             this.navigationHelper.OnNavigatedTo(e);
             this.CheckTaskRegistration();
+            this.timers.ForEach(timer => timer.Start());
         }
 
         protected override void OnNavigatedFrom(NavigationEventArgs e)
         {
             navigationHelper.OnNavigatedFrom(e);
+            this.timers.ForEach(timer => timer.Stop());
         }
 
         #endregion
@@ -351,7 +358,7 @@ namespace Memo
             DefaultViewModel.Clear();
             DefaultViewModel["Events"] = events.Events;
             // Event.ToString gives the name, so the message shows the removed event's name.
-            MessageDialog messageDialog = new MessageDialog(string.Format("Event " + this.selectedItem + " was removed", new object[0]));
+            MessageDialog messageDialog = new MessageDialog(string.Format("Event {0} was removed", this.selectedItem));
             await messageDialog.ShowAsync();
         }
 

@@ -34,9 +34,9 @@ namespace Memo
         {
             this.InitializeComponent();
             SetHourAndMinuteAndSecondBinding();
-            SetCurrentDateTime(Hour, Minute, Second);
             PopulateBoxesWithHours();
             PopulateBoxesWithMinutesAndSeconds();
+            SetCurrentDateTime(Hour, Minute, Second);
 
         }
 

@@ -150,6 +150,7 @@ namespace Memo
         private async void showSelectedBySearch(object sender, RoutedEventArgs e)
         {
             noResultFound.Visibility = Visibility.Collapsed;
+            noResultFound.Text = "No events found";
             // The caption is shown only while vertical is false. SetupGridSearch and
             // Grid_SizeChanged set vertical.
             if (!vertical)
@@ -384,12 +385,13 @@ namespace Memo
         }
 
         /// <summary>
-        /// Together with LostFocus this acts as a placeholder. Any focus clears the box, including
-        /// a query the user typed.
+        /// Together with LostFocus this acts as a placeholder. Focus clears only the placeholder,
+        /// not a query the user typed.
         /// </summary>
         private void searchRequestTextBox_GotFocus(object sender, RoutedEventArgs e)
         {
-            searchRequestTextBox.Text="";
+            if (searchRequestTextBox.Text == "Enter search request:")
+                searchRequestTextBox.Text="";
         }
 
         private void comboBoxParameter_DropDownClosed(object sender, object e)
@@ -476,7 +478,7 @@ namespace Memo
                 double height = window.Height, width = window.Width;
                 if (height > width)
                 {
-                    searchedResult.Height = height - 400;
+                    searchedResult.Height = height - (width < 500 ? 200 : 400);
                 }
             }
         }

@@ -132,10 +132,10 @@ namespace Memo
 
                 // Field order is name, description, location, month, day, year, hour, minutes;
                 // WriteDataInMemoAsync and CheckPastDate read them by these positions, so
-                // reordering here breaks both. A comma typed into any text field shifts every
-                // later field. The time is stored as chosen; the reminder comes timeBeforeShow
-                // minutes before it.
-                string Events = Name.Text.Trim() + "," + Description.Text.Trim() + "," + Location.Text.Trim() + "," +
+                // reordering here breaks both. A comma typed into a text field is stored as ";",
+                // so it cannot shift the later fields. The time is stored as chosen; the reminder
+                // comes timeBeforeShow minutes before it.
+                string Events = Name.Text.Trim().Replace(',', ';') + "," + Description.Text.Trim().Replace(',', ';') + "," + Location.Text.Trim().Replace(',', ';') + "," +
                                 CalendarEvent.Date.Value.Month.ToString() + "," + CalendarEvent.Date.Value.Day.ToString() + "," +
                                 CalendarEvent.Date.Value.Year.ToString() + "," + CalendarEvent.Time.Value.Hours.ToString() + "," + CalendarEvent.Time.Value.Minutes.ToString() + ",";
                 // False means the chosen date is earlier than today; nothing is written in that

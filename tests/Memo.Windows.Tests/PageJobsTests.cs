@@ -39,6 +39,10 @@ namespace Memo.Tests
                 new[] { added["Name"], added["Place"], added["Description"], added["Start"], added["End"], added["ImagePath"] });
             Assert.Equal(2, Stored().Count);
             Assert.Contains("Event succesfully saved. Do you want to add additional event to Reminder? [Add new Event] [Return to Home Page]", Output);
+
+            File.Delete(Path.Combine(LocalState, "Events.json"));
+            Raise(FillForm("First", DateTimeOffset.Now, TimeSpan.Zero, TimeSpan.Zero), "saveBtn_Click", null, new RoutedEventArgs());
+            Assert.Equal(new[] { "Dentist", "Birthday party", "Team meeting", "First" }, Stored().Select(e => e["Name"]));
         }
 
         [Fact]
@@ -53,6 +57,9 @@ namespace Memo.Tests
                 Assert.Equal("", textBox.Text);
                 Raise(page, box.Item1 + "_LostFocus", textBox, new RoutedEventArgs());
                 Assert.Equal(box.Item2, textBox.Text);
+                textBox.Text = "Typed";
+                Raise(page, box.Item1 + "_GotFocus", textBox, new RoutedEventArgs());
+                Assert.Equal("Typed", textBox.Text);
             }
         }
 
@@ -65,7 +72,7 @@ namespace Memo.Tests
             AddEvents page = FillForm("Empty", DateTimeOffset.Now, TimeSpan.Zero, TimeSpan.Zero);
             Raise(page, "ImageClick", null, new RoutedEventArgs());
             Raise(page, "saveBtn_Click", null, new RoutedEventArgs());
-            Assert.Equal("Assets/appbar.calendar.png", Stored().Single()["ImagePath"]);
+            Assert.Equal("Assets/appbar.calendar.png", Stored().Single(e => e["Name"] == "Empty")["ImagePath"]);
 
             File.WriteAllText(Path.Combine(pictures, "notes.txt"), "");
             File.WriteAllBytes(Path.Combine(pictures, "sunset.jpg"), new byte[] { 1 });
@@ -93,6 +100,7 @@ namespace Memo.Tests
 
             Raise(main, "ItemView_ItemClick", null, new ItemClickEventArgs { ClickedItem = clicked });
             var page = (ChangeEvent)main.Frame.Content;
+            Assert.Equal("2,1,2027,8,0", Find<DatePicker>(page, "datePickerStart").GetDateFromUI(Find<TimePicker>(page, "timePickerStartTime")));
             Find<TextBox>(page, "textBoxEventName").Text = "Renamed";
             Find<TextBox>(page, "textBoxEventPlace").Text = "Park";
             Find<TextBox>(page, "textBoxEventDescription").Text = "Picnic";
@@ -108,12 +116,19 @@ namespace Memo.Tests
             Assert.Equal("A", Stored().Single(e => e["UniqueId"] == "a")["Name"]);
             Assert.Contains("Event succesfully modified... [Return to Home Page]", Output);
             Assert.IsType<MainPage>(main.Frame.Content);
+
+            File.Delete(Path.Combine(LocalState, "Events.json"));
+            main = Open<MainPage>();
+            Raise(main, "ItemView_ItemClick", null, new ItemClickEventArgs { ClickedItem = ((IEnumerable<Event>)main.DefaultViewModel["Events"]).First() });
+            Find<TextBox>((ChangeEvent)main.Frame.Content, "textBoxEventName").Text = "Dentist again";
+            Raise(main.Frame.Content, "saveBtnClick", null, new RoutedEventArgs());
+            Assert.Equal(new[] { "Dentist again", "Birthday party", "Team meeting" }, Stored().Select(e => e["Name"]));
         }
 
         [Fact]
         public void TheSelectedEventIsRemovedAndTheAppBarFollowsTheSelection()
         {
-            WriteEvents(Event("a", "A", "p", "d", "1,1,2027,8,0"), Event("b", "B", "p", "d", "2,1,2027,8,0"));
+            WriteEvents(Event("a", "A {1}", "p", "d", "1,1,2027,8,0"), Event("b", "B", "p", "d", "2,1,2027,8,0"));
             MainPage main = Open<MainPage>();
             var events = ((IEnumerable<Event>)main.DefaultViewModel["Events"]).ToList();
             var grid = Find<GridView>(main, "eventGridView");
@@ -135,7 +150,15 @@ namespace Memo.Tests
 
             Assert.Equal(new[] { "b" }, Stored().Select(e => e["UniqueId"]));
             Assert.Equal(new[] { "b" }, ((IEnumerable<Event>)main.DefaultViewModel["Events"]).Select(e => e.UniqueId));
-            Assert.Contains("Dialog: Event Event \"A\" start at: 1/1/2027 8:0 in place: p was removed", Output);
+            Assert.Contains("Dialog: Event Event \"A {1}\" start at: 1/1/2027 8:0 in place: p was removed", Output);
+
+            File.Delete(Path.Combine(LocalState, "Events.json"));
+            main = Open<MainPage>();
+            var shipped = ((IEnumerable<Event>)main.DefaultViewModel["Events"]).First();
+            Raise(main, "ItemSelection", grid, new SelectionChangedEventArgs(new List<object>(), new List<object> { shipped }));
+            Raise(main, "removeSelectedEvent", remove, new RoutedEventArgs());
+            Assert.Contains("Dialog: Can't change sample data file - please add event first", Output);
+            Assert.Equal(3, ((IEnumerable<Event>)main.DefaultViewModel["Events"]).Count());
         }
 
         [Fact]
@@ -143,15 +166,15 @@ namespace Memo.Tests
         {
             if (DateTime.Now.Second > 57)
                 System.Threading.Thread.Sleep(3000);
-            DateTime now = DateTime.Now;
-            string checkedTime = now.Month + "," + now.Day + "," + now.Year + "," + now.Hour + "," + (now.Minute + Extensions.timeBeforeShow);
+            DateTime now = DateTime.Now.AddMinutes(Extensions.timeBeforeShow);
+            string checkedTime = now.Month + "," + now.Day + "," + now.Year + "," + now.Hour + "," + now.Minute;
             WriteEvents(Event("due", "Due", "Lab", "d", checkedTime, "cake.png"), Event("other", "Other", "Lab", "d", "1,1,2027,8,0"));
             MainPage main = Open<MainPage>();
 
             Raise(main, "timer_Tick", null, null);
 
             Assert.Contains("<image id=\"1\" src=\"cake.png\" alt=\"red graphic\" /><text id=\"1\">Event \"Due\" start at: " +
-                now.Month + "/" + now.Day + "/" + now.Year + " " + now.Hour + ":" + (now.Minute + Extensions.timeBeforeShow) + " in place: Lab</text>", Output);
+                now.Month + "/" + now.Day + "/" + now.Year + " " + now.Hour + ":" + now.Minute + " in place: Lab</text>", Output);
             Assert.Contains("<audio src=\"ms-winsoundevent:Notification.IM\" />", Output);
             Assert.DoesNotContain("Other", Output);
             Assert.Equal(new[] { "other" }, Stored().Select(e => e["UniqueId"]));

@@ -25,11 +25,11 @@ namespace Memo.Tests
         [Fact]
         public void LaunchShowsTheLocalEventsOnceTheyAreSaved()
         {
-            WriteEvents(Event("b", "B", "p", "d", "5,2,2027,8,0"), Event("a", "A", "p", "d", "4,2,2027,8,0"));
+            WriteEvents(Event("c", "C", "p", "d", "10,1,2027,8,0"), Event("b", "B", "p", "d", "5,2,2027,8,0"), Event("a", "A", "p", "d", "4,2,2027,8,0"));
 
             MainPage page = Launch();
 
-            Assert.Equal(new[] { "a", "b" }, ((IEnumerable<Event>)page.DefaultViewModel["Events"]).Select(e => e.UniqueId));
+            Assert.Equal(new[] { "a", "b", "c" }, ((IEnumerable<Event>)page.DefaultViewModel["Events"]).Select(e => e.UniqueId));
         }
     }
 }

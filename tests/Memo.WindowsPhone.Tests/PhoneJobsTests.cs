@@ -40,7 +40,7 @@ namespace Memo.Tests
             Assert.Contains("Dialog: Введите все поля!", Output);
 
             Find<TextBox>(page, "Name").Text = "Exam";
-            Find<TextBox>(page, "Description").Text = "Room 5";
+            Find<TextBox>(page, "Description").Text = "Room 5, floor 2";
             PickDate((CalendarPicker)pickers[0], DateTime.Today.AddDays(-1));
             Raise(page, "buttonClick", null, new RoutedEventArgs());
             Assert.Contains("Dialog: Дата уже проходила!", Output);
@@ -51,7 +51,7 @@ namespace Memo.Tests
             Raise(page, "buttonClick", null, new RoutedEventArgs());
 
             Event stored = Stored().Single();
-            Assert.Equal(new object[] { "Exam", "Room 5", tomorrow, new TimeSpan(10, 40, 0) },
+            Assert.Equal(new object[] { "Exam", "Room 5; floor 2", tomorrow, new TimeSpan(10, 40, 0) },
                 new object[] { stored.Name, stored.Description, stored.date.Value.DateTime, stored.show_time.Value });
             Assert.Equal("#", Find<TextBox>(page, "Location").Text);
             Assert.IsType<MainPage>(page.Frame.Content);
@@ -146,6 +146,17 @@ namespace Memo.Tests
             PickDate(calendar, date);
             Assert.Equal(date.DayOfWeek.ToString(), Find<TextBlock>(calendar, "SelectedDayLabel").Text);
             Assert.Equal(date, calendar.Date.Value.DateTime);
+
+            PickDate(calendar, new DateTime(date.Year, 3, 31));
+            Find<ComboBox>(calendar, "Month").SelectedItem = 4;
+            Raise(calendar, "Month_SelectionChanged", null, new SelectionChangedEventArgs(new List<object>(), new List<object> { 4 }));
+            Assert.Null(calendar.Date);
+
+            int otherYear = Enumerable.Range(DateTime.Now.Year + 1, 5).First(y => DateTime.IsLeapYear(y) != DateTime.IsLeapYear(DateTime.Now.Year));
+            Find<ComboBox>(calendar, "Month").SelectedItem = 2;
+            Find<ComboBox>(calendar, "Year").SelectedItem = otherYear;
+            Raise(calendar, "Year_SelectionChanged", null, new SelectionChangedEventArgs(new List<object>(), new List<object> { otherYear }));
+            Assert.Equal(DateTime.DaysInMonth(otherYear, 2), ((IEnumerable<int>)Find<ComboBox>(calendar, "Day").ItemsSource).Count());
         }
 
         [Fact]

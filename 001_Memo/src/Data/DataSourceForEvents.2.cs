@@ -43,8 +43,8 @@ namespace Memo.Data
             ///If file is not on storage, 
             if (!fileExist)
             {
-                // The shipped list is only read here, never copied to the local folder, so it is
-                // used again on every load until a save creates the local file.
+                // The shipped list is read here until the first save copies it, with the new
+                // event, to the local folder.
                 var uri = new Uri("ms-appx:///DataModel/EventsData.json");
                 var f = await StorageFile.GetFileFromApplicationUriAsync(uri);
 
@@ -128,11 +128,10 @@ namespace Memo.Data
                 Events.Events.Add(e); 
             }
             // In Case there is no file yet in the local folder, the new event
-            // is the only one to be saved.
+            // is saved beside the shipped events that are shown.
             else
             {
-                // Without a saved file, the shipped events are not merged in, so the first save
-                // writes a file holding only this event.
+                Events = await GetAllEventsAsGroupAsync();
                 Events.Events.Add(e);                
             }
 
@@ -142,7 +141,7 @@ namespace Memo.Data
             
         }
 
-        public static async void SaveEventToFile(Event e)
+        public static async Task SaveEventToFile(Event e)
         {
             await _dataSourceEvents.SaveNewEventInLocalFolder(e);
         }

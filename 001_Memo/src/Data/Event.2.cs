@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Text;
+using System.Globalization;
 
 namespace Memo.Data
 {
@@ -102,8 +103,10 @@ namespace Memo.Data
                 throw new ArgumentException("Object is not Event");
             }
 
-            // Calculate the return value
-            return this.Start.CompareTo(events.Start);
+            // Calculate the return value from the dates that the Start texts hold, so month 9
+            // comes before month 10.
+            return DateTime.ParseExact(this.Start, "M,d,yyyy,H,m", CultureInfo.InvariantCulture)
+                .CompareTo(DateTime.ParseExact(events.Start, "M,d,yyyy,H,m", CultureInfo.InvariantCulture));
 
         }
     }

@@ -47,7 +47,7 @@ namespace Memo.Data
                 if (storageFile != null)
                 {
                     var serializer = new DataContractJsonSerializer(typeof(List<Event>));
-                    var ss = await storageFile.OpenStreamForReadAsync();
+                    using var ss = await storageFile.OpenStreamForReadAsync();
                     GroupOfEvents groupOfEvents = new GroupOfEvents();
                     List<Event> groups = new List<Event>();
 
