@@ -60,9 +60,10 @@ namespace Memo
                         {
                             // The hour and minute are moved timeBeforeShow minutes ahead. With 30
                             // at 14:45 this gives 15:15, and at 23:45 it gives 0:15.
-                            int hour = DateTime.Now.AddMinutes(timeBeforeShow).Hour;
+                            DateTime toCheck = DateTime.Now.AddMinutes(timeBeforeShow);
+                            int hour = toCheck.Hour;
                             int chour = hour.CompareTo(c.show_time.Value.Hours);
-                            int minute = DateTime.Now.AddMinutes(timeBeforeShow).Minute;
+                            int minute = toCheck.Minute;
                             int cmin = minute.CompareTo(c.show_time.Value.Minutes);
                             if (chour == 0 && cmin == 0)
                             {
