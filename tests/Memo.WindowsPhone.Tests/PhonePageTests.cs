@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Memo.Tests
 {
-    public class PhoneJobsTests : PhoneTest
+    public class PhonePageTests : PhoneTest
     {
         private static Event Sample(string id, string name, DateTime start)
         {
