@@ -167,23 +167,22 @@ namespace Memo
         {
             // A fresh Guid gives every saved event its own id, even when all the fields match
             // another event.
-            var id = Guid.NewGuid();
-            Event e1 = new Event(
-            id.ToString(),
+            Event newEvent = new Event(
+            Guid.NewGuid().ToString(),
             textBoxEventName.Text,
             textBoxEventPlace.Text,
             textBoxEventDescription.Text,
             Extensions.GetDateFromUI(datePickerStart, timePickerStartTime),
             Extensions.GetDateFromUI(datePickerEnd, timePickerEndTime),
             GetImagePath(selectedImage));
-            await DataSourceForEvents.SaveEventToFile(e1);
+            await DataSourceForEvents.SaveEventToFile(newEvent);
             MessageDialog dialog = new MessageDialog("Event succesfully saved. Do you want to add additional event to Reminder?");
-            UICommand okBtn = new UICommand("Add new Event");
-            okBtn.Invoked = OkBtnClick;
-            dialog.Commands.Add(okBtn);
-            UICommand cancelBtn = new UICommand("Return to Home Page");
-            cancelBtn.Invoked = cancelBtnClick;
-            dialog.Commands.Add(cancelBtn);
+            UICommand addCommand = new UICommand("Add new Event");
+            addCommand.Invoked = OkBtnClick;
+            dialog.Commands.Add(addCommand);
+            UICommand homeCommand = new UICommand("Return to Home Page");
+            homeCommand.Invoked = cancelBtnClick;
+            dialog.Commands.Add(homeCommand);
             // The page stays until the user picks a command, and each command navigates away.
             await dialog.ShowAsync();
         }

@@ -208,8 +208,7 @@ namespace Memo
         /// the one event.
         /// </summary>
         private async void SaveChangesAtJsonFile(Event eventToChange) {
-            var events = new ObservableCollection<Event>();
-            events = (await DataSourceForEvents.GetAllEventsAsGroupAsync()).Events;            
+            var events = (await DataSourceForEvents.GetAllEventsAsGroupAsync()).Events;            
             foreach (Event item in events) {
                 if (item.UniqueId == eventToChange.UniqueId)
                 {                  

@@ -96,7 +96,7 @@ namespace Memo
                 StorageFolder storageFolder = ApplicationData.Current.LocalFolder;
                 // Only FileNotFoundException means "absent"; any other error from GetFileAsync
                 // propagates to the caller.
-                StorageFile storageFile = await storageFolder.GetFileAsync(fileName);
+                await storageFolder.GetFileAsync(fileName);
 
                 return true; // if there was no exception - file exists
             }
@@ -115,7 +115,7 @@ namespace Memo
         {
             try
             {
-                StorageFile storageFile = await StorageFile.GetFileFromApplicationUriAsync(uri);
+                await StorageFile.GetFileFromApplicationUriAsync(uri);
                 return true;
             }
             catch (FileNotFoundException)
@@ -289,7 +289,7 @@ namespace Memo
                     // equal.
                     if (eventToStart.Start == timeToStartEvent) // compare time to start of the event from the dataset with the current time
                     {
-                        ToastNotification(eventToStart); // shows notification
+                        ShowToastNotification(eventToStart); // shows notification
 
                         // Remove processed event via serialize and save to sample data
                         await RemoveSelectedEventAsync(eventToStart.UniqueId);
@@ -305,10 +305,9 @@ namespace Memo
         /// Notifies user that event starts using Toast Notification
         /// </summary>
         /// <param name="e"></param>
-        private static void ToastNotification(Event e)
+        private static void ShowToastNotification(Event e)
         {
-            ToastTemplateType toastTemplate = ToastTemplateType.ToastImageAndText01;
-            var toastXmlDom = ToastNotificationManager.GetTemplateContent(toastTemplate); // Get Xml Template
+            var toastXmlDom = ToastNotificationManager.GetTemplateContent(ToastTemplateType.ToastImageAndText01); // Get Xml Template
             var toastTextAttributes = toastXmlDom.GetElementsByTagName("text");
             // ToastImageAndText01 has a single text element, so index 0 receives the whole text of
             // Event.ToString().
@@ -321,8 +320,7 @@ namespace Memo
                 StringBuilder imagePath = new StringBuilder();
                 imagePath.Append("ms-appx:///");
                 imagePath.Append(e.ImagePath);
-                string finalPathForToastNotification = imagePath.ToString();
-                ((XmlElement)toastImageAttributes[0]).SetAttribute("src", finalPathForToastNotification);
+                ((XmlElement)toastImageAttributes[0]).SetAttribute("src", imagePath.ToString());
             }
             else // from web
             {
@@ -380,10 +378,7 @@ namespace Memo
             // For app data 
             pathFromAssets.Append("ms-appx:///");
             pathFromAssets.Append(path);
-            string finalStringForImageFile = pathFromAssets.ToString();
-
-            var uri = new Uri(finalStringForImageFile);
-            var imageFile = await StorageFile.GetFileFromApplicationUriAsync(uri);
+            var imageFile = await StorageFile.GetFileFromApplicationUriAsync(new Uri(pathFromAssets.ToString()));
             // Ensure the stream is disposed once the image is loaded 
             using (IRandomAccessStream fileStream = await imageFile.OpenAsync(FileAccessMode.Read))
             {

@@ -161,8 +161,7 @@ namespace Memo
             var eventsCollection = new ObservableCollection<Memo.Data.Event>();
             // The empty collection only serves as the receiver of the extension call, and the
             // collection it returns replaces it.
-            var searchResult = await eventsCollection.ReadFromJsonFileAsync();
-            eventsCollection = searchResult;
+            eventsCollection = await eventsCollection.ReadFromJsonFileAsync();
 
             ObservableCollection<Memo.Data.Event> resultCollection = new ObservableCollection<Memo.Data.Event>();
 
@@ -179,7 +178,7 @@ namespace Memo
                         {
                         // Case-insensitive substring match with both sides trimmed. An empty query
                         // matches every event, because Contains("") is true.
-                        if (item.Name.ToString().Trim().ToUpper().Contains(searchRequestTextBox.Text.Trim().ToUpper()))
+                        if (item.Name.Trim().ToUpper().Contains(searchRequestTextBox.Text.Trim().ToUpper()))
                         {
                             resultCollection.Add(item);
                         }
@@ -188,7 +187,7 @@ namespace Memo
                     case "Description":
                         foreach (Memo.Data.Event item in eventsCollection)
                         {
-                        if (item.Description.ToString().Trim().ToUpper().Contains(searchRequestTextBox.Text.Trim().ToUpper()))
+                        if (item.Description.Trim().ToUpper().Contains(searchRequestTextBox.Text.Trim().ToUpper()))
                         {
                             resultCollection.Add(item);
                         }
@@ -198,7 +197,7 @@ namespace Memo
                     case "Place":
                         foreach (Memo.Data.Event item in eventsCollection)
                         {
-                        if (item.Place.ToString().Trim().ToUpper().Contains(searchRequestTextBox.Text.Trim().ToUpper()))
+                        if (item.Place.Trim().ToUpper().Contains(searchRequestTextBox.Text.Trim().ToUpper()))
                         {
                             resultCollection.Add(item);
                         }
@@ -215,7 +214,7 @@ namespace Memo
                             {
                                 foreach (Memo.Data.Event item in eventsCollection)
                                 {
-                                    if (PrecisitionCheck(datePickerSearch.GetDateFromUI(timePickerSearch), item.Start))
+                                    if (DateOnlyCheck(datePickerSearch.GetDateFromUI(timePickerSearch), item.Start))
                                     {
                                         resultCollection.Add(item);
                                     }
@@ -263,9 +262,7 @@ namespace Memo
 
             if (resultCollection.Count > 0)
             {
-                Memo.Data.GroupOfEvents groupOfEvents = new GroupOfEvents();
-                groupOfEvents.Events = resultCollection;
-                DefaultViewModel["Events"] = groupOfEvents.Events;
+                DefaultViewModel["Events"] = resultCollection;
 
             }
 
@@ -281,12 +278,12 @@ namespace Memo
         /// and "1,2,3,9,9" match. Each string needs at least three numeric fields, or the index or
         /// Int32.Parse throws.
         /// </summary>
-        bool PrecisitionCheck (string dateToCompare, string dateWithCompare)
+        bool DateOnlyCheck (string dateToCompare, string dateWithCompare)
         {
-            List<string> UpdatedDateTime = dateToCompare.Split(',').ToList();
+            List<string> picked = dateToCompare.Split(',').ToList();
 
-            List<string> selected = dateWithCompare.Split(',').ToList();
-            if (Int32.Parse(UpdatedDateTime[2]) == Int32.Parse(selected[2]) && Int32.Parse(UpdatedDateTime[0]) == Int32.Parse(selected[0]) && Int32.Parse(UpdatedDateTime[1]) == Int32.Parse(selected[1]))
+            List<string> start = dateWithCompare.Split(',').ToList();
+            if (Int32.Parse(picked[2]) == Int32.Parse(start[2]) && Int32.Parse(picked[0]) == Int32.Parse(start[0]) && Int32.Parse(picked[1]) == Int32.Parse(start[1]))
             {
                 return true;
             }
@@ -297,15 +294,15 @@ namespace Memo
         }
 
         /// <summary>
-        /// Like PrecisitionCheck, but fields 3 and 4 must also match, so "1,2,3,4,5" and
+        /// Like DateOnlyCheck, but fields 3 and 4 must also match, so "1,2,3,4,5" and
         /// "1,2,3,4,6" do not. Each string needs five numeric fields.
         /// </summary>
         bool ExactlyCheck(string dateToCompare, string dateWithCompare)
         {
-            List<string> UpdatedDateTime = dateToCompare.Split(',').ToList();
+            List<string> picked = dateToCompare.Split(',').ToList();
 
-            List<string> selected = dateWithCompare.Split(',').ToList();
-            if (Int32.Parse(UpdatedDateTime[2]) == Int32.Parse(selected[2]) && Int32.Parse(UpdatedDateTime[0]) == Int32.Parse(selected[0]) && Int32.Parse(UpdatedDateTime[1]) == Int32.Parse(selected[1]) && Int32.Parse(UpdatedDateTime[3]) == Int32.Parse(selected[3]) && Int32.Parse(UpdatedDateTime[4]) == Int32.Parse(selected[4]))
+            List<string> start = dateWithCompare.Split(',').ToList();
+            if (Int32.Parse(picked[2]) == Int32.Parse(start[2]) && Int32.Parse(picked[0]) == Int32.Parse(start[0]) && Int32.Parse(picked[1]) == Int32.Parse(start[1]) && Int32.Parse(picked[3]) == Int32.Parse(start[3]) && Int32.Parse(picked[4]) == Int32.Parse(start[4]))
             {
                 return true;
             }
@@ -323,38 +320,38 @@ namespace Memo
         /// </summary>
         bool DateComparer (string dateToCompare, string dateWithCompare)
         {
-            List<string> UpdatedDateTime = dateToCompare.Split(',').ToList();
+            List<string> picked = dateToCompare.Split(',').ToList();
 
-            List<string> selected = dateWithCompare.Split(',').ToList();
-            if (Int32.Parse(UpdatedDateTime[2]) < Int32.Parse(selected[2]))
+            List<string> start = dateWithCompare.Split(',').ToList();
+            if (Int32.Parse(picked[2]) < Int32.Parse(start[2]))
             {
                 return true;
             }
-            else if (Int32.Parse(UpdatedDateTime[2]) == Int32.Parse(selected[2]))
+            else if (Int32.Parse(picked[2]) == Int32.Parse(start[2]))
             {
-                if (Int32.Parse(UpdatedDateTime[0]) < Int32.Parse(selected[0]))
+                if (Int32.Parse(picked[0]) < Int32.Parse(start[0]))
                 {
                     return true;
                 }
-                else if (Int32.Parse(UpdatedDateTime[0]) == Int32.Parse(selected[0]))
+                else if (Int32.Parse(picked[0]) == Int32.Parse(start[0]))
                 {
-                    if (Int32.Parse(UpdatedDateTime[1]) < Int32.Parse(selected[1]))
+                    if (Int32.Parse(picked[1]) < Int32.Parse(start[1]))
                     {
                         return true;
                     }
-                    else if (Int32.Parse(UpdatedDateTime[1]) == Int32.Parse(selected[1]))
+                    else if (Int32.Parse(picked[1]) == Int32.Parse(start[1]))
                     {
-                        if (Int32.Parse(UpdatedDateTime[3]) < Int32.Parse(selected[3]))
+                        if (Int32.Parse(picked[3]) < Int32.Parse(start[3]))
                         {
                             return true;
                         }
-                        else if (Int32.Parse(UpdatedDateTime[3]) == Int32.Parse(selected[3]))
+                        else if (Int32.Parse(picked[3]) == Int32.Parse(start[3]))
                         {
-                            if (Int32.Parse(UpdatedDateTime[4]) < Int32.Parse(selected[4]))
+                            if (Int32.Parse(picked[4]) < Int32.Parse(start[4]))
                             {
                                 return true;
                             }
-                            else if (Int32.Parse(UpdatedDateTime[4]) == Int32.Parse(selected[4]))
+                            else if (Int32.Parse(picked[4]) == Int32.Parse(start[4]))
                             {
                                 return true;
                             }

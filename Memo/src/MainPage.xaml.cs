@@ -52,7 +52,7 @@ namespace Memo
             get { return this.navigationHelper; }
         }
         private bool isTaskRegistered = false;
-        private bool dataBinded = false;
+        private bool dataBound = false;
         /// <summary>The clock and the minute check; they run only while the page is shown.</summary>
         private readonly System.Collections.Generic.List<DispatcherTimer> timers = new System.Collections.Generic.List<DispatcherTimer>();
         
@@ -121,8 +121,7 @@ namespace Memo
             data.Append(toCheck.Year.ToString()); data.Append(",");
             data.Append(toCheck.Hour.ToString()); data.Append(",");
             data.Append(toCheck.Minute.ToString());
-            string toScan = data.ToString();
-            Extensions.CheckEventDataAsync(toScan);
+            Extensions.CheckEventDataAsync(data.ToString());
             await BindData();
         }
 
@@ -156,11 +155,11 @@ namespace Memo
                 // Throws when the group is null, i.e. no file yet; the catch then leaves the view
                 // empty.
                 this.DefaultViewModel["Events"] = events.Events;
-                this.dataBinded = true;
+                this.dataBound = true;
             }
             catch (Exception ex)
             {
-                var dialog = new MessageDialog(ex.Message.ToString());
+                var dialog = new MessageDialog(ex.Message);
             }
         }
 
@@ -188,17 +187,17 @@ namespace Memo
             }
             if (!isTaskRegistered)
             {
-                RegisterBackgroundTask2("EventChecker", "BackgroundTask.EventChecker");
+                RegisterBackgroundTask("EventChecker", "BackgroundTask.EventChecker");
             }
         }
-        private void RegisterBackgroundTask2(String name, String entrypoint)
+        private void RegisterBackgroundTask(String name, String entrypoint)
         {
             var builder = new BackgroundTaskBuilder();
             builder.Name = name;
             builder.TaskEntryPoint = entrypoint;
             // Runs whenever internet connectivity becomes available, repeatedly, not once.
             builder.SetTrigger(new SystemTrigger(SystemTriggerType.InternetAvailable, false));
-            var task = builder.Register();
+            builder.Register();
 
         }
         #endregion BackGroundScheduler
@@ -261,7 +260,7 @@ namespace Memo
         private async void pageRoot_Loaded(object sender, RoutedEventArgs e)
         {
             //Binddata on change
-            if (dataBinded)
+            if (dataBound)
                 await BindData();
         }
 

@@ -34,7 +34,7 @@ namespace Memo.Data
         }
         private async Task GetAllEventsAsyncFromJsonArray()
         {
-            var Events = new GroupOfEvents();
+            var group = new GroupOfEvents();
             // Clearing first keeps the freshly loaded group as the only entry, so First() never
             // returns a group from an earlier load.
             this.GroupOfEvents.Clear();
@@ -46,15 +46,15 @@ namespace Memo.Data
                 // The shipped list is read here until the first save copies it, with the new
                 // event, to the local folder.
                 var uri = new Uri("ms-appx:///DataModel/EventsData.json");
-                var f = await StorageFile.GetFileFromApplicationUriAsync(uri);
+                var file = await StorageFile.GetFileFromApplicationUriAsync(uri);
 
-                var jsonInString = await FileIO.ReadTextAsync(f);
+                var jsonInString = await FileIO.ReadTextAsync(file);
                 var jsonObject = JsonObject.Parse(jsonInString);
                 var jsonArray = jsonObject["Events"].GetArray();
 
                 /// Deserializing the whole array from the installation location.
-                ReadJsonArray(Events, jsonArray);
-                this.GroupOfEvents.Add(Events);
+                ReadJsonArray(group, jsonArray);
+                this.GroupOfEvents.Add(group);
                 
             }
             else
@@ -78,8 +78,8 @@ namespace Memo.Data
                     var jsonObject = JsonObject.Parse(jsonInString);
                     var jsonArray = jsonObject["Events"].GetArray();
 
-                    ReadJsonArray(Events, jsonArray);
-                    this.GroupOfEvents.Add(Events);
+                    ReadJsonArray(group, jsonArray);
+                    this.GroupOfEvents.Add(group);
                 }
                 
             }
@@ -98,7 +98,7 @@ namespace Memo.Data
         {
 
             // Now we start with the data source.
-            var Events = new GroupOfEvents();
+            var group = new GroupOfEvents();
             
             // this it the local space to save the daa source.
             var itemsFolder = ApplicationData.Current.LocalFolder;
@@ -121,23 +121,23 @@ namespace Memo.Data
                     var jsonObject = JsonObject.Parse(jsonInString);
                     var jsonArray = jsonObject["Events"].GetArray();
 
-                    ReadJsonArray(Events, jsonArray);
+                    ReadJsonArray(group, jsonArray);
                 }
                 // The new event goes onto the list just re-read from disk, so the rewrite below
                 // keeps every earlier saved event.
-                Events.Events.Add(e); 
+                group.Events.Add(e); 
             }
             // In Case there is no file yet in the local folder, the new event
             // is saved beside the shipped events that are shown.
             else
             {
-                Events = await GetAllEventsAsGroupAsync();
-                Events.Events.Add(e);                
+                group = await GetAllEventsAsGroupAsync();
+                group.Events.Add(e);                
             }
 
             // The whole array is written back in one piece, so the file stays a single {"Events":
             // [...]} object that the loader can parse.
-            await Extensions.SaveDataToJsonFileAsync(Events, itemsFolder);
+            await Extensions.SaveDataToJsonFileAsync(group, itemsFolder);
             
         }
 
@@ -168,9 +168,8 @@ namespace Memo.Data
                     ));
             }
             // Sort the events when read.
-            ObservableCollection<Event> _sortedEvents = new ObservableCollection<Event>(events.OrderBy(Start => Start));
             // This replaces the group's collection instead of filling the old one.
-            groups.Events = _sortedEvents;
+            groups.Events = new ObservableCollection<Event>(events.OrderBy(ev => ev));
         }       
         /// <summary>
         /// This single shared instance backs every static entry point, so loads and saves all work

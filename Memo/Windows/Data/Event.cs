@@ -14,7 +14,7 @@ namespace Memo.Data
         /// Holds the last event passed to CompareTo, so one instance used by sorts on several
         /// threads at once shares this field.
         /// </summary>
-        Event events;
+        Event comparedEvent;
 
         /// <summary>
         /// Constructor of class Event
@@ -63,7 +63,7 @@ namespace Memo.Data
         {
             // Start must hold at least five comma-separated parts, or indexing below throws;
             // "2014,5,3,9,30" prints as "2014/5/3 9:30". A null Start throws before any parsing.
-            var start = Start.ToString().Split(new char[] { ',' }).ToList();
+            var start = Start.Split(new char[] { ',' }).ToList();
             StringBuilder builder = new StringBuilder();
 
             // Parts are copied as written, so "9,5" gives "9:5" with no zero padding.
@@ -88,17 +88,17 @@ namespace Memo.Data
         {
             // Clearing first means a failed cast below leaves the field null rather than holding
             // the previous event.
-            if (events != null)
+            if (comparedEvent != null)
             {
-                events = null;
+                comparedEvent = null;
             }
 
             // Check whether the compared object is an event. 
-            events = obj as Event;
+            comparedEvent = obj as Event;
 
             // Any non-Event argument, including null, throws instead of ordering, as IComparable
             // allows.
-            if (events == null)
+            if (comparedEvent == null)
             {
                 throw new ArgumentException("Object is not Event");
             }
@@ -106,7 +106,7 @@ namespace Memo.Data
             // Calculate the return value from the dates that the Start texts hold, so month 9
             // comes before month 10.
             return DateTime.ParseExact(this.Start, "M,d,yyyy,H,m", CultureInfo.InvariantCulture)
-                .CompareTo(DateTime.ParseExact(events.Start, "M,d,yyyy,H,m", CultureInfo.InvariantCulture));
+                .CompareTo(DateTime.ParseExact(comparedEvent.Start, "M,d,yyyy,H,m", CultureInfo.InvariantCulture));
 
         }
     }
