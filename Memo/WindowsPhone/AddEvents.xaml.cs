@@ -135,13 +135,12 @@ namespace Memo
                 // reordering here breaks both. A comma typed into a text field is stored as ";",
                 // so it cannot shift the later fields. The time is stored as chosen; the reminder
                 // comes timeBeforeShow minutes before it.
-                string Events = Name.Text.Trim().Replace(',', ';') + "," + Description.Text.Trim().Replace(',', ';') + "," + Location.Text.Trim().Replace(',', ';') + "," +
+                string record = Name.Text.Trim().Replace(',', ';') + "," + Description.Text.Trim().Replace(',', ';') + "," + Location.Text.Trim().Replace(',', ';') + "," +
                                 CalendarEvent.Date.Value.Month.ToString() + "," + CalendarEvent.Date.Value.Day.ToString() + "," +
                                 CalendarEvent.Date.Value.Year.ToString() + "," + CalendarEvent.Time.Value.Hours.ToString() + "," + CalendarEvent.Time.Value.Minutes.ToString() + ",";
                 // False means the chosen date is earlier than today; nothing is written in that
                 // case.
-                bool flag = await Extensions.WriteDataInMemoAsync(Events);
-                if (!flag)
+                if (!await Extensions.WriteDataInMemoAsync(record))
                 {
                     var dialog = new MessageDialog("Дата уже проходила!");
                     await dialog.ShowAsync();

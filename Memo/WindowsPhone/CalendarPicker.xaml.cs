@@ -139,26 +139,26 @@ namespace Memo
 
         public void PopulateBoxesWithMonth()
         {
-            List<int> lst = new List<int>();
+            List<int> months = new List<int>();
 
             for (int i = 1; i <= 12; i++)
             {
-                lst.Add(i);
+                months.Add(i);
             }
-            Month.ItemsSource = lst;
+            Month.ItemsSource = months;
         }
 
-        public void PopulateBoxesWithDays(object index)
+        public void PopulateBoxesWithDays(object month)
         {
             CalculateDayOfWeek();
-            List<int> lst = new List<int>();
+            List<int> days = new List<int>();
             // The day count comes from the selected year, or the current one while none is
             // selected, so February lists 29 days in a leap year.
-            for (int i = 1; i <= DateTime.DaysInMonth((int?)Year.SelectedValue ?? DateTime.Now.Year, (int)index); i++)
+            for (int i = 1; i <= DateTime.DaysInMonth((int?)Year.SelectedValue ?? DateTime.Now.Year, (int)month); i++)
             {
-                lst.Add(i);
+                days.Add(i);
             }
-            Day.ItemsSource = lst;
+            Day.ItemsSource = days;
         }
 
         public void PopulateBoxesWithYears()
@@ -218,7 +218,7 @@ namespace Memo
         private void Month_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // AddedItems is empty when the selection is cleared, and then this indexing throws.
-            SelectedMonthLabel.Text = CalculateMonthChange((object)e.AddedItems[0]);
+            SelectedMonthLabel.Text = CalculateMonthChange(e.AddedItems[0]);
             PopulateBoxesWithDays(e.AddedItems[0]);
         }
 

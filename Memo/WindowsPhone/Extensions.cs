@@ -28,10 +28,10 @@ namespace Memo
         }
 
         /// <summary>
-        /// DateTimeToFind is "month,day,year[,…]"; only the first three fields are read, and they
+        /// dateToFind is "month,day,year[,…]"; only the first three fields are read, and they
         /// are compared as text against the event date.
         /// </summary>
-        public static async Task CheckEventDataAsync(string DateTimeToFind)
+        public static async Task CheckEventDataAsync(string dateToFind)
         { 
             try
             {
@@ -39,45 +39,41 @@ namespace Memo
                 // Throws on a null group when no file exists; the catch below swallows that.
                 if (events.Events != null)
                 {
-                    var visibleEvents = new List<Event>();
-                    string[] toDate = DateTimeToFind.Split(',');
+                    var eventsOnDate = new List<Event>();
+                    string[] toDate = dateToFind.Split(',');
 
-                    foreach (Event c in events.Events)
+                    foreach (Event ev in events.Events)
                     {
-                        if (c.date != null)
+                        if (ev.date != null)
                         {
-                            int Year1 = toDate[2].CompareTo(Convert.ToString(c.date.Value.Year));
-                            int Month1 = toDate[0].CompareTo(Convert.ToString(c.date.Value.Month));
-                            int Day1 = toDate[1].CompareTo(Convert.ToString(c.date.Value.Day));
-                            if ((Year1 == 0) && (Month1 == 0) && (Day1 == 0))
-                                visibleEvents.Add(c);
+                            int yearComparison = toDate[2].CompareTo(Convert.ToString(ev.date.Value.Year));
+                            int monthComparison = toDate[0].CompareTo(Convert.ToString(ev.date.Value.Month));
+                            int dayComparison = toDate[1].CompareTo(Convert.ToString(ev.date.Value.Day));
+                            if ((yearComparison == 0) && (monthComparison == 0) && (dayComparison == 0))
+                                eventsOnDate.Add(ev);
                         }
                     }
 
-                    foreach (Event c in visibleEvents)
+                    foreach (Event ev in eventsOnDate)
                     {
-                        if (c.show_time != null)
+                        if (ev.show_time != null)
                         {
                             // The hour and minute are moved timeBeforeShow minutes ahead. With 30
                             // at 14:45 this gives 15:15, and at 23:45 it gives 0:15.
                             DateTime toCheck = DateTime.Now.AddMinutes(timeBeforeShow);
-                            int hour = toCheck.Hour;
-                            int chour = hour.CompareTo(c.show_time.Value.Hours);
-                            int minute = toCheck.Minute;
-                            int cmin = minute.CompareTo(c.show_time.Value.Minutes);
-                            if (chour == 0 && cmin == 0)
+                            int hourComparison = toCheck.Hour.CompareTo(ev.show_time.Value.Hours);
+                            int minuteComparison = toCheck.Minute.CompareTo(ev.show_time.Value.Minutes);
+                            if (hourComparison == 0 && minuteComparison == 0)
                             {
-                                ToastTemplateType tType = ToastTemplateType.ToastText02;
-
-                                XmlDocument xmlDocument = ToastNotificationManager.GetTemplateContent(tType);
+                                XmlDocument xmlDocument = ToastNotificationManager.GetTemplateContent(ToastTemplateType.ToastText02);
                                 XmlNodeList toastElements = xmlDocument.GetElementsByTagName("text");
                                 toastElements[0].AppendChild(xmlDocument.CreateTextNode("Event"));
 
                                 string text;
 
-                                text = c.Description + ", " +
-                                        "Day: " + c.date.Value.Day + "." + c.date.Value.Month.ToString("00") + "." + c.date.Value.Year +
-                                        "Time: " + c.show_time.Value.ToString();
+                                text = ev.Description + ", " +
+                                        "Day: " + ev.date.Value.Day + "." + ev.date.Value.Month.ToString("00") + "." + ev.date.Value.Year +
+                                        "Time: " + ev.show_time.Value.ToString();
 
                                 toastElements[1].AppendChild(xmlDocument.CreateTextNode(text));
                                 ToastNotification toast = new ToastNotification(xmlDocument);
@@ -91,7 +87,7 @@ namespace Memo
                                     }
                                     catch (Exception ex)
                                     {
-                                        var dialog = new MessageDialog(ex.Message.ToString());
+                                        var dialog = new MessageDialog(ex.Message);
                                     }
                                 });
                             }
@@ -104,19 +100,19 @@ namespace Memo
             }
             catch (Exception ex)
             {
-                var dialog = new MessageDialog(ex.Message.ToString());
+                var dialog = new MessageDialog(ex.Message);
             }
         }
 
         /// <summary>
-        /// Events must be in the AddEvents layout, with at least eight comma-separated fields. It
+        /// record must be in the AddEvents layout, with at least eight comma-separated fields. It
         /// returns false for a date earlier than today; otherwise it appends the event and saves.
         /// </summary>
-        public static async Task<bool> WriteDataInMemoAsync(string Events)
+        public static async Task<bool> WriteDataInMemoAsync(string record)
         {
             GroupOfEvents events;
             
-            if (!Extensions.CheckPastDate(Events))
+            if (!Extensions.CheckPastDate(record))
             {
                 return false;
             }
@@ -131,10 +127,10 @@ namespace Memo
                 events.Events = new List<Event>();
             }
             // A fresh Guid gives every event its own id, even when two are added within a second.
-            events.Events.Add(new Event(Guid.NewGuid().ToString(), Events.Split(',')[0], Events.Split(',')[1],
-                   new DateTimeOffset(new DateTime(Convert.ToInt32(Events.Split(',')[5]), 
-                   Convert.ToInt32(Events.Split(',')[3]), Convert.ToInt32(Events.Split(',')[4]))),
-                   new TimeSpan(Convert.ToInt32(Events.Split(',')[6]), Convert.ToInt32(Events.Split(',')[7]), 0)
+            events.Events.Add(new Event(Guid.NewGuid().ToString(), record.Split(',')[0], record.Split(',')[1],
+                   new DateTimeOffset(new DateTime(Convert.ToInt32(record.Split(',')[5]), 
+                   Convert.ToInt32(record.Split(',')[3]), Convert.ToInt32(record.Split(',')[4]))),
+                   new TimeSpan(Convert.ToInt32(record.Split(',')[6]), Convert.ToInt32(record.Split(',')[7]), 0)
                ));
             await events.WriteAsync();
             return true;
@@ -177,9 +173,9 @@ namespace Memo
             }
         }
 
-        public static bool CheckPastDate(string Events)
+        public static bool CheckPastDate(string record)
         {
-            string[] toDate = Events.Split(',');
+            string[] toDate = record.Split(',');
             int Day = Convert.ToInt32(toDate[4]);
             int Month = Convert.ToInt32(toDate[3]);
             int Year = Convert.ToInt32(toDate[5]);

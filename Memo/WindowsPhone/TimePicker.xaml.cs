@@ -19,11 +19,10 @@ namespace Memo
     {
 
         /// <summary>
-        /// Hours run 0 to 23; the minute list is built from 0 to acceptable_seconds, i.e. 60
-        /// entries.
+        /// Hours run 0 to 23 and minutes 0 to 59.
         /// </summary>
-        int acceptableHour = 23, accept_minutes = 59,
-            acceptable_seconds = 59;
+        int lastHour = 23, lastMinute = 59,
+            lastSecond = 59;
 
 
         public DateTimeOffset? Time { get; set; }
@@ -74,7 +73,7 @@ namespace Memo
 
             List<int> hours = new List<int>();
 
-            for (int i = 0; i <= acceptableHour; i++)
+            for (int i = 0; i <= lastHour; i++)
                 hours.Add(i);
 
             Hour.ItemsSource = hours;
@@ -83,7 +82,7 @@ namespace Memo
         private void PopulateBoxesWithMinutesAndSeconds()
         {
             List<int> minutes = new List<int>();
-            for (int i = 0; i <= acceptable_seconds; i++)
+            for (int i = 0; i <= lastMinute; i++)
                 minutes.Add(i);
 
             Minute.ItemsSource = minutes;
@@ -93,14 +92,14 @@ namespace Memo
         private void butMod_Click(object sender, RoutedEventArgs e)
         {
 
-            todateTime();
+            UpdateTime();
 
         }
 
         /// <summary>
         /// Leaves Time unchanged when hour or minute is missing.
         /// </summary>
-        private void todateTime()
+        private void UpdateTime()
         {
             if (
                  (Hour.SelectedValue == null) ||

@@ -24,8 +24,8 @@ namespace BackgroundTask
             // midnight.
             DateTime toScan = DateTime.Now.AddMinutes(Extensions.timeBeforeShow);
             // Only month, day and year are passed, in the order CheckEventDataAsync reads them.
-            string events = toScan.Month + "," + toScan.Day + "," + toScan.Year;
-            await Extensions.CheckEventDataAsync(events);
+            string date = toScan.Month + "," + toScan.Day + "," + toScan.Year;
+            await Extensions.CheckEventDataAsync(date);
             deferral.Complete();
         }
     }

@@ -47,14 +47,12 @@ namespace Memo.Data
                 if (storageFile != null)
                 {
                     var serializer = new DataContractJsonSerializer(typeof(List<Event>));
-                    using var ss = await storageFile.OpenStreamForReadAsync();
+                    using var stream = await storageFile.OpenStreamForReadAsync();
                     GroupOfEvents groupOfEvents = new GroupOfEvents();
-                    List<Event> groups = new List<Event>();
 
-                    if (ss.Length > 0)
+                    if (stream.Length > 0)
                     {
-                        groups = (List<Event>)serializer.ReadObject(ss);
-                        groupOfEvents.Events = groups;
+                        groupOfEvents.Events = (List<Event>)serializer.ReadObject(stream);
                     }
                     return groupOfEvents;
                 }
