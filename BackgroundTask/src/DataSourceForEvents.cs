@@ -26,15 +26,13 @@ namespace BackgroundTask
             StorageFolder localFolder = ApplicationData.Current.LocalFolder;
             if (await ExtensionsTask.CheckFileExistingByName(ExtensionsTask.fileToSaveEvents))
             {
-                StorageFile item = await localFolder.GetFileAsync(ExtensionsTask.fileToSaveEvents);
-                var stream = await item.OpenReadAsync();
-                using (var inputStream = stream)
+                StorageFile file = await localFolder.GetFileAsync(ExtensionsTask.fileToSaveEvents);
+                using (var inputStream = await file.OpenReadAsync())
                 {
                     using (DataReader dataReader = new DataReader(inputStream))
                     {
-                        var sizeStream = inputStream.Size;
                         // The whole file is read in one pass; the cast assumes it is under 4 GB.
-                        uint numBytesToRead = (uint)sizeStream;
+                        uint numBytesToRead = (uint)inputStream.Size;
                         await dataReader.LoadAsync(numBytesToRead);
                         var jsonString = dataReader.ReadString(numBytesToRead);
                         // Throws if the file does not hold a JSON object, so an empty or damaged
@@ -65,8 +63,7 @@ namespace BackgroundTask
             List<Event> events = new List<Event>();
             foreach (var item in jsonArray)
             {
-                JsonValue jsonValueEvent = (JsonValue)item;
-                JsonObject jsonObjectEvent = jsonValueEvent.GetObject();
+                JsonObject jsonObjectEvent = item.GetObject();
                 // Each event must have all seven keys with string values, otherwise GetString or
                 // the lookup throws.
                 events.Add(new Event(jsonObjectEvent["UniqueId"].GetString(),
@@ -79,8 +76,7 @@ namespace BackgroundTask
             }
             // Start is a string, so the order is by its text, not by date; "10/1" sorts before
             // "9/1".
-            List<Event> evenOrdered = new List<Event>(events.OrderBy(ev => ev.Start));
-            groups.Events = evenOrdered;
+            groups.Events = new List<Event>(events.OrderBy(ev => ev.Start));
         }
     }
 }

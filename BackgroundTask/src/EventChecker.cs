@@ -42,9 +42,7 @@ namespace BackgroundTask
                 date.Append(",");
                 date.Append(time.Minute);
 
-                var dateStr = date.ToString();
-
-                DatesAndHours.Add(dateStr);
+                DatesAndHours.Add(date.ToString());
             }
 
             return ExtensionsTask.CheckEventDataAsync(DatesAndHours);

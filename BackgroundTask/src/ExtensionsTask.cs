@@ -86,10 +86,9 @@ namespace BackgroundTask
         }
 
 
-        static void ToastNotification(Event e)
+        static void ShowToastNotification(Event e)
         {
-            ToastTemplateType toastTemplate = ToastTemplateType.ToastImageAndText01;
-            XmlDocument toastXml = ToastNotificationManager.GetTemplateContent(toastTemplate);
+            XmlDocument toastXml = ToastNotificationManager.GetTemplateContent(ToastTemplateType.ToastImageAndText01);
 
             //Задаем параметры заголовка
             XmlNodeList toastTextElements = toastXml.GetElementsByTagName("text");
@@ -104,8 +103,7 @@ namespace BackgroundTask
                 StringBuilder sb = new StringBuilder();
                 sb.Append("ms-appx:///");
                 sb.Append(e.ImagePath);
-                string imageSource = sb.ToString();
-                ((XmlElement)imageElements[0]).SetAttribute("src", imageSource);
+                ((XmlElement)imageElements[0]).SetAttribute("src", sb.ToString());
             }
             else
             {
@@ -234,7 +232,7 @@ namespace BackgroundTask
                 {
                     if (e.Start == event_start)
                     {
-                        ToastNotification(e);
+                        ShowToastNotification(e);
                         // Awaited: each removal reads the file only after the previous one has
                         // rewritten it, so every event that is due at once is removed.
                         await RemoveSelectedEventAsync(e.UniqueId);
